@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class FPSDisplay : SingletonDontDestroy<FPSDisplay> {
+
+    float deltaTime = 0;
+
+    void Update() {
+        // Exponential moving average with a 0.1 weight, so the readout settles over roughly ten
+        // frames instead of jumping every frame. Unscaled time keeps it honest while timeScale is
+        // changed.
+        deltaTime += ((Time.unscaledDeltaTime) - deltaTime) * 0.1f;
+    }
+
+    void OnGUI() {
+        int w = Screen.width, h = Screen.height;
+
+        GUIStyle style = new GUIStyle();
+
+        Rect rect = new Rect(0, 0, w, h * 2 / 100);
+        style.alignment = TextAnchor.UpperLeft;
+        // Font height is 2% of screen height, e.g. 40 px on a 2000 px tall screen.
+        style.fontSize = (int)(h * 2 / 100);
+        style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
+        float msec = deltaTime * 1000.0f;
+        float fps = 1.0f / deltaTime;
+        string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+        GUI.Label(rect, text, style);
+    }
+}
