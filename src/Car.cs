@@ -648,10 +648,10 @@ public class Car : Singleton<Car>
 
 	private bool IsSlingExitPerfect()
 	{
-		// Buckets the heading into 45-degree steps within 0..180; buckets 0 and 3 measure the x
-		// gap to the sling point, the rest the y gap.
+		// Buckets the heading into 45-degree steps within 0..180; buckets 0 and 4 (vertical)
+		// measure the x gap to the sling point, the rest the y gap.
 		int num = Mathf.RoundToInt(base.transform.eulerAngles.z % 180f / 45f);
-		bool flag = num == 0 || num == 3;
+		bool flag = num == 0 || num == 4;
 		float num2 = 0f;
 		num2 = ((!flag) ? Mathf.Abs(_slingPoint.position.y - base.transform.position.y) : Mathf.Abs(_slingPoint.position.x - base.transform.position.x));
 		_isSlingCheckedPerfect = true;

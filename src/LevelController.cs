@@ -282,14 +282,14 @@ public class LevelController : Singleton<LevelController>
 
 		spc = new SpawnChance(roads);
 		int rnd = spc.PopTheRandomObject();
-		// The drawn index is always used on _roadPrefabs, even when roads holds the low-level set.
-		RoadPart rp = _roadPrefabs[rnd];
+		// The drawn index is used on roads, so the low-level set is really used.
+		RoadPart rp = roads[rnd];
 
 		int timer = 0;
 		int MAX_TIMER = 100;
-		// After two net turns one way, the limit lets only straight pieces or turns back the other
-		// way through.
-		int left = dir <= -2 ? 0 : dir < 0 ? -2 : -1;
+		// After two net turns one way, the limit lets only turns back the other way through; the
+		// left side mirrors the right.
+		int left = dir <= -2 ? -1 : dir < 0 ? -2 : -1;
 		int right = dir >= 2 ? 1 : 2;
 
 		// A circle piece is not passed to the overlap check.
@@ -318,7 +318,7 @@ public class LevelController : Singleton<LevelController>
 						generateFlag = false;
 						break;
 					}
-					rp = _roadPrefabs[rnd];
+					rp = roads[rnd];
 					gotLeftTurn = false;
 				}
 			}

@@ -35,7 +35,7 @@ public class RoadChecker : MonoBehaviour
         return false;
     }
 
-    public bool CheckCamera(Vector2 posx, Vector2 posy, bool isinvert)
+    public bool CheckCamera(Vector2 posx, Vector2 posy, bool isinvert = false)
     {
         var colliders = GetOverlapped(posx, posy, isinvert);
         return DetectTag(colliders, "MainCamera");

@@ -49,11 +49,14 @@ public class StageScrollView_Item_Item : MonoBehaviour
             return;
         }
 
+        AdManager.Instance.ShowAdFullAfterSelectStage(() =>
+        {
         GameplayController.instance.SetGameType(GameType.STAGE);
 
         // The game type and stage are set before Reload and the pre-start screen run.
         StageManager.Instance.SetStage(stage);
         GameplayController.instance.Reload();
         GUIManager.instance.ShowPreStartGame();
+        });
     }
 }

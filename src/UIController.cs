@@ -96,6 +96,12 @@ public class UIController : Singleton<UIController>
 		GameplayController.instance.Reload();
 	}
 
+	public void ShowDeathPanel()
+	{
+		_panelDeath.SetActive(true);
+		StartCoroutine(SecondChance());
+	}
+
 	#endregion
 
 	#region - Check -

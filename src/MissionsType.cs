@@ -1,0 +1,11 @@
+public enum MissionsType
+{
+    CollectGem,
+    EnterFever,
+    PerformConsPerfectTurn,
+    PerformPerfectTurnTotal,
+    ReachScoreWOPerfect,
+    ScoreTotalOfPoint,
+    ScoreExactlyPoint,
+    ScorePointInSingleRound
+}
