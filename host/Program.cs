@@ -57,7 +57,7 @@ screen, 0 = right), and the tags of what the car's box overlaps (SlingPoint(far)
         for (int i = 0; i < n; i++) Engine.Step();
     }
 
-    static void Run(string[] a)
+    public static void Run(params string[] a)
     {
         switch (a[0].ToLowerInvariant())
         {
@@ -94,7 +94,7 @@ screen, 0 = right), and the tags of what the car's box overlaps (SlingPoint(far)
 
     static bool Named(GameObject go, string name) => name.Contains("/") ? ("/" + Path(go.transform)).EndsWith("/" + name) : go.name == name;
 
-    static bool Click(string target, string method, string arg)
+    public static bool Click(string target, string method, string arg = null)
     {
         int index = 1, hash = target.LastIndexOf('#');
         if (hash > 0 && int.TryParse(target.Substring(hash + 1), out index)) target = target.Substring(0, hash);

@@ -1,0 +1,85 @@
+// Shared by the tests: a fresh data folder, the start's scene built through the same code as `dotnet run --project host`,
+// frames, and the player's commands (Program.Run / Program.Click, as typed at the start).
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestScene
+{
+    [ModuleInitializer]
+    internal static void UseOwnDataFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "drift-tests-" + Environment.ProcessId);
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+    }
+
+    /// <summary>A new start of the game: everything destroyed, the saved prefs kept or wiped, the scene built and woken.</summary>
+    public static void Start(bool keepPrefs = false)
+    {
+        Engine.Reset();
+        PoolManager.DisposeAll();
+        if (!keepPrefs) PlayerPrefs.DeleteAll();
+        PlayerPrefs.Save();
+        PlayerPrefs.Reload();
+        Engine.SceneBuilder = SceneBuilder.Build;
+        Engine.LoadFirstScene();
+        Frames(3);
+    }
+
+    /// <summary>From a first start: claims the daily reward, then Play and the pre-start tap.</summary>
+    public static void StartPlaying()
+    {
+        Start();
+        Engine.Run(2.1f);
+        Assert.True(Program.Click("ClaimReward", "OnTouch_MainButton"));
+        Assert.True(Program.Click("Play", "OnPlayButtonClick"));
+        Assert.True(Program.Click("TapToStart", "OnClickPlay"));
+        Frames(1);
+        Assert.Equal(states.PLAY, GameplayController.instance.state);
+    }
+
+    public static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) Engine.Step();
+    }
+
+    /// <summary>Runs frames until the condition holds; fails after the given game seconds.</summary>
+    public static void Until(Func<bool> condition, float seconds = 20f)
+    {
+        for (int i = 0; i < seconds / 0.02f; i++)
+        {
+            if (condition()) return;
+            Engine.Step();
+        }
+        Assert.True(condition(), "condition not reached in " + seconds + " s");
+    }
+
+    public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+
+    public static bool Shown(string name) => Find(name) != null;
+
+    public static T Get<T>(object target, string field) =>
+        (T)Field(target.GetType(), field).GetValue(target);
+
+    public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
+
+    public static object Call(object target, string method, params object[] args) =>
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+
+    static FieldInfo Field(Type type, string name)
+    {
+        for (; type != null; type = type.BaseType)
+        {
+            FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) return f;
+        }
+        throw new MissingFieldException(name);
+    }
+}
