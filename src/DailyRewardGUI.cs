@@ -137,7 +137,7 @@ public class DailyRewardGUI : UIFadeAnimate
         // is added.
         if (gold == 0 && !string.IsNullOrEmpty(claimedItem.info.carName))
         {
-            var itemsBoughtString = PlayerPrefs.GetString(boughtShopItemsPlayerPrefString);
+            var itemsBoughtString = PlayerPrefs.GetString(boughtShopItemsPlayerPrefString, Constant.DEFAULT_CAR + ",");
 
             // Bought cars are kept as a comma-separated string, and a name already present is not
             // appended again.
