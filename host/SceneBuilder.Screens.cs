@@ -119,7 +119,7 @@ public static partial class SceneBuilder
         Set(end, "textGoldReward", Label("GoldReward", win.transform, "0"));
         Set(end, "stars", endStars);
         Set(end, "btnNext", Button("Next", win.transform, "NEXT"));
-        Button("Retry", lose.transform, "RETRY");
+        Button("Retry", e, "RETRY");
         Button("Home", e, "HOME");
 
         // In game: score, pause, tutorial; the tap-to-start, pause, tutorial and resume screens
