@@ -14,19 +14,11 @@ public class ColorsManager : Singleton<ColorsManager>
 	/// </summary>
 	public void ChangeCameraColor()
 	{
-		var cam = Camera.main;
-		int current = System.Array.IndexOf(colors, cam.backgroundColor);
-		if (current < 0)
+		Color current = Camera.main.backgroundColor;
+		Color[] others = System.Array.FindAll(colors, c => c != current);
+		if (others.Length > 0)
 		{
-			cam.backgroundColor = GetRandomColor();
-			return;
+			Camera.main.backgroundColor = others[Random.Range(0, others.Length)];
 		}
-		if (colors.Length < 2)
-		{
-			return;
-		}
-		// Draws among the other colours: the draw skips over the current one.
-		int next = Random.Range(0, colors.Length - 1);
-		cam.backgroundColor = colors[next >= current ? next + 1 : next];
 	}
 }
