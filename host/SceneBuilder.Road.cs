@@ -46,7 +46,7 @@ public static partial class SceneBuilder
     static RoadPart Straight(Transform prefabs, string name, int chance, bool marks)
     {
         RoadPart part = Piece(prefabs, name, 0, chance, new Vector2(4f, 6f), new Vector2(0f, 3f), new Vector3(0f, 6f, 0f),
-            new Vector2(1.8f, 5.5f), new Vector2(0f, 5.5f), new Vector2(0f, 0.5f), new Vector2(0f, 2f), new Vector2(0f, 4f));
+            new Vector2(1.8f, 5.5f), new Vector2(0f, 5.5f), new Vector2(0f, 0.5f), new Vector2(0f, 3f), new Vector2(0f, 5f));
         if (marks)
         {
             // Lines across the lane, shown by RoadEndHere / BestRoadHere; they act when the car leaves them.
