@@ -6,20 +6,13 @@ public class EndlessRunTests
 {
     static Car car => Car.Instance;
 
-    static bool InReach()
-    {
-        var point = TestScene.Get<Transform>(car, "_slingPoint");
-        return TestScene.Get<bool>(car, "isDetectedSlingPoint") && point != null
-            && Vector2.Distance(car.transform.position, point.position) <= TestScene.Get<float>(car, "_radiusSlingPointMax");
-    }
-
     static float Turned(float from) => Mathf.Abs(Mathf.DeltaAngle(from, car.transform.eulerAngles.z));
 
     [Fact]
     public void AHeldSlingTurnsTheCarAndScoresThenAMissedTurnHitsTheWallAndShowsTheDeathPanel()
     {
         TestScene.StartPlaying();
-        TestScene.Until(InReach);
+        TestScene.Until(TestScene.SlingPointInReach);
         Assert.Equal(1, ScoreHandler.instance.score);
         Assert.Equal("1", InGameGUI.instance.scoreText.text);
 

@@ -7,14 +7,6 @@ public class MissionTests
     static MissionsManager M => MissionsManager.Instance;
     static List<BaseMission> Missions => MissionsManager.Instance.Missions;
 
-    static void Home()
-    {
-        TestScene.Start();
-        Engine.Run(2.1f);
-        Assert.True(Program.Click("ClaimReward", "OnTouch_MainButton"));
-        TestScene.Until(() => TestScene.Shown("HomeMenu"));
-    }
-
     static void OpenMissions()
     {
         Assert.True(Program.Click("Challenge", "OnChallengeClick"));
@@ -42,7 +34,7 @@ public class MissionTests
     [Fact]
     public void AGemCompletesTheFirstMissionWhichIsClaimedThenTheNextIsSkippedAndCloseGoesHome()
     {
-        Home();
+        TestScene.StartAtHome();
         Assert.Equal(50, Gems);
         M.EventReport(MissionsType.CollectGem, 1);
         OpenMissions();
@@ -69,7 +61,7 @@ public class MissionTests
     [Fact]
     public void OnlyTheActiveMissionMovesForItsOwnTypeAndMissionsRunInOrder()
     {
-        Home();
+        TestScene.StartAtHome();
         M.EventReport(MissionsType.ScoreTotalOfPoint, 10);
         M.EventReport(MissionsType.EnterFever, 1);
         Assert.Equal(0, Missions[1].CurrentValue);
@@ -101,7 +93,7 @@ public class MissionTests
     [Fact]
     public void AdditiveMissionsAddUpWhileOthersTakeTheLastValue()
     {
-        Home();
+        TestScene.StartAtHome();
         Complete(0);
         M.EventReport(MissionsType.ScoreTotalOfPoint, 4);
         M.EventReport(MissionsType.ScoreTotalOfPoint, 4);
@@ -125,7 +117,7 @@ public class MissionTests
     [Fact]
     public void PersistentProgressSurvivesANewStartButOtherProgressStartsAgain()
     {
-        Home();
+        TestScene.StartAtHome();
         Complete(0);
         M.EventReport(MissionsType.ScoreTotalOfPoint, 4);
         TestScene.Start(keepPrefs: true);
@@ -150,7 +142,7 @@ public class MissionTests
     [Fact]
     public void SkipTakesTwoHundredGemsAndDoesNothingWithFewer()
     {
-        Home();
+        TestScene.StartAtHome();
         OpenMissions();
         ScoreHandler.instance.specialPoints = 199;
         Assert.True(Program.Click("Skip", "Skip"));
@@ -169,7 +161,7 @@ public class MissionTests
     [Fact]
     public void AClaimedRewardCannotBeClaimedAgainEvenAfterANewStart()
     {
-        Home();
+        TestScene.StartAtHome();
         M.EventReport(MissionsType.CollectGem, 1);
         OpenMissions();
         Assert.True(Program.Click("Claim", "Claim"));

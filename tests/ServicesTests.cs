@@ -32,16 +32,6 @@ public class ServicesTests
         TestScene.Frames(1);
     }
 
-    // A first start with the daily reward claimed: the home screen.
-    static void Home()
-    {
-        TestScene.Start();
-        Engine.Run(2.1f);
-        Click("ClaimReward", "OnTouch_MainButton");
-        Engine.Run(0.4f);
-        Assert.True(TestScene.Shown("HomeMenu"));
-    }
-
     static void OpenSettings()
     {
         Click("Setting", "OnTouch_SettingButton");
@@ -79,7 +69,7 @@ public class ServicesTests
     [Fact]
     public void SettingsSwitchOffAndOnAndTheShownStateComesBackAtTheNextStart()
     {
-        Home();
+        TestScene.StartAtHome();
         OpenSettings();
         AssertSwitches(true);
         foreach (var s in Switches) Click(s.on, s.turnOff);
@@ -96,9 +86,9 @@ public class ServicesTests
     [Fact]
     public void ADeathVibratesOnlyWhileVibrationIsOn()
     {
-        Home();
+        TestScene.StartAtHome();
         Assert.Contains("Handheld.Vibrate", PlayToDeath());
-        Home();
+        TestScene.StartAtHome();
         OpenSettings();
         Click("VibrationOn", "VibOnClick");
         Assert.DoesNotContain("Handheld.Vibrate", PlayToDeath());
@@ -107,7 +97,7 @@ public class ServicesTests
     [Fact]
     public void RateMoreGamesAndStoreOpenTheirAddressesShareHandsItsMessageAndTheFpsLabelShows()
     {
-        Home();
+        TestScene.StartAtHome();
         string store = TestScene.Find("RateStore").GetComponent<RateManager>().androidAppStoreUrl;
         string[] lines = Out(() =>
         {
@@ -126,7 +116,7 @@ public class ServicesTests
     [Fact]
     public void TheThirdFinishedRunAsksForARatingAndOkOpensTheRatingAddress()
     {
-        Home();
+        TestScene.StartAtHome();
         for (int run = 1; run < 3; run++)
         {
             PlayToDeath();
@@ -166,7 +156,7 @@ public class ServicesTests
     [Fact]
     public void TheShopUnlocksARandomCarForItsPriceAndPickingItChangesTheCarNowAndAtTheNextStart()
     {
-        Home();
+        TestScene.StartAtHome();
         Gems = Constant.MONEY_RANDOM_CAR;
         OpenShop();
         Assert.True(TestScene.Find("ShopCamera").GetComponent<Camera>().enabled);
@@ -184,7 +174,7 @@ public class ServicesTests
     [Fact]
     public void ALockedCarIsNotPickedTheRandomCarNeedsItsPriceAndALockedCarLeft()
     {
-        Home();
+        TestScene.StartAtHome();
         OpenShop();
         Click("Car13", "OnTouchItem");
         Assert.Equal("car_" + Constant.DEFAULT_CAR, CarSpriteName());
@@ -202,7 +192,7 @@ public class ServicesTests
     [Fact]
     public void TheShopNoticeShowsOnlyWhenARandomCarIsAffordableAndACarIsStillLocked()
     {
-        Home();
+        TestScene.StartAtHome();
         Assert.False(TestScene.Shown("ShopNotice"));
         Gems = Constant.MONEY_RANDOM_CAR;
         OpenShop();
@@ -221,7 +211,7 @@ public class ServicesTests
     [Fact]
     public void TheCoinsButtonPlaysTheVideoAroundAPauseAddsItsCoinsThenRefusesASecondPress()
     {
-        Home();
+        TestScene.StartAtHome();
         int before = Gems;
         string log = Out(() => Click("FreeGems", "OnClick"));
         Assert.Matches(@"(?s)banner \S+ hidden.*showing reward video.*banner \S+ shown", log);

@@ -10,19 +10,13 @@ public class StageTests
     static Car car => Car.Instance;
     static StageManager stages => StageManager.Instance;
 
-    static bool InReach()
-    {
-        var point = TestScene.Get<Transform>(car, "_slingPoint");
-        return point != null && Vector2.Distance(car.transform.position, point.position) <= TestScene.Get<float>(car, "_radiusSlingPointMax");
-    }
-
     static void Sling()
     {
         float heading = car.transform.eulerAngles.z;
         Input.Press();
         TestScene.Until(() => Mathf.Abs(Mathf.DeltaAngle(heading, car.transform.eulerAngles.z)) >= 85f, 3f);
         Input.Release();
-        TestScene.Until(() => !InReach(), 3f);
+        TestScene.Until(() => !TestScene.SlingPointInReach(), 3f);
     }
 
     static StageScrollView_Item_Item[] Page()
@@ -40,9 +34,7 @@ public class StageTests
     [Fact]
     public void Stage1FromTheListIsDrivenToItsFinishAndTheEndScreenThenNextPlaysStage2()
     {
-        TestScene.Start();
-        Engine.Run(2.1f);
-        Assert.True(Program.Click("ClaimReward", "OnTouch_MainButton"));
+        TestScene.StartAtHome();
         Assert.True(Program.Click("Stage", "OnTouch_StageButton"));
         Assert.True(Program.Click("StageButton1", "OnTouchItem"));
         TestScene.Frames(3);
@@ -55,7 +47,7 @@ public class StageTests
         TestScene.Until(() =>
         {
             if (GameplayController.instance.state == states.WIN_STAGE) return true;
-            if (InReach()) { Sling(); slings++; }
+            if (TestScene.SlingPointInReach()) { Sling(); slings++; }
             gems = ScoreHandler.instance.specialPoints;
             return false;
         }, 60f);

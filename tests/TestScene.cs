@@ -33,12 +33,19 @@ public static class TestScene
         Frames(3);
     }
 
-    /// <summary>From a first start: claims the daily reward, then Play and the pre-start tap.</summary>
-    public static void StartPlaying()
+    /// <summary>A first start with the daily reward claimed: the home screen.</summary>
+    public static void StartAtHome()
     {
         Start();
         Engine.Run(2.1f);
         Assert.True(Program.Click("ClaimReward", "OnTouch_MainButton"));
+        Until(() => Shown("HomeMenu"));
+    }
+
+    /// <summary>From a first start: claims the daily reward, then Play and the pre-start tap.</summary>
+    public static void StartPlaying()
+    {
+        StartAtHome();
         Assert.True(Program.Click("Play", "OnPlayButtonClick"));
         Assert.True(Program.Click("TapToStart", "OnClickPlay"));
         Frames(1);
@@ -61,6 +68,15 @@ public static class TestScene
         Assert.True(condition(), "condition not reached in " + seconds + " s");
     }
 
+    /// <summary>The car overlaps a sling point it can catch: a press now attaches the sling.</summary>
+    public static bool SlingPointInReach()
+    {
+        Car car = Car.Instance;
+        var point = Get<Transform>(car, "_slingPoint");
+        return Get<bool>(car, "isDetectedSlingPoint") && point != null
+            && Vector2.Distance(car.transform.position, point.position) <= Get<float>(car, "_radiusSlingPointMax");
+    }
+
     public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 
     public static bool Shown(string name) => Find(name) != null;
@@ -68,7 +84,7 @@ public static class TestScene
     public static T Get<T>(object target, string field) =>
         (T)Field(target.GetType(), field).GetValue(target);
 
-    public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
+    public static void Set(object target, string field, object value) => SceneBuilder.Set(target, field, value);
 
     public static object Call(object target, string method, params object[] args) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
