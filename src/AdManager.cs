@@ -269,8 +269,8 @@ public class AdManager : SingletonDontDestroy<AdManager>
             if (failedAction != null)
             {
                 failedAction();
-                return;
             }
+            return;
         }
 
         // This is reset before showing so that a reward from an earlier video cannot count for

@@ -33,11 +33,11 @@ public class CarSkinHolder : Singleton<CarSkinHolder> {
     }
 
     /// <summary>
-    /// Compares counts only, so duplicates or unknown ids in the saved list can report all cars as
-    /// unlocked.
+    /// Compares counts only, leaving out the empty entry after the last comma, so duplicates or
+    /// unknown ids in the saved list can report all cars as unlocked.
     /// </summary>
     public bool IsAllCarUnlocked() {
-        return GetBoughtItemsNames().Count >= carSkinMap.Keys.Count;
+        return GetBoughtItemsNames().FindAll(id => id != string.Empty).Count >= carSkinMap.Keys.Count;
     }
     string savedString = string.Empty;
     public static string boughtShopItemsPlayerPrefString = "BOUGHTITEMS";

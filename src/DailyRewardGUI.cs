@@ -139,9 +139,9 @@ public class DailyRewardGUI : UIFadeAnimate
         {
             var itemsBoughtString = PlayerPrefs.GetString(boughtShopItemsPlayerPrefString, Constant.DEFAULT_CAR + ",");
 
-            // Bought cars are kept as a comma-separated string, and a name already present is not
-            // appended again.
-            if (!itemsBoughtString.Contains(claimedItem.info.carName))
+            // Bought cars are kept as a comma-separated string, and a name already in the list is
+            // not appended again.
+            if (Array.IndexOf(itemsBoughtString.Split(','), claimedItem.info.carName) < 0)
             {
                 itemsBoughtString = itemsBoughtString + claimedItem.info.carName + ",";
 

@@ -67,7 +67,7 @@ public class DailyRewardManager : Singleton<DailyRewardManager> {
 			}
 
 			if (DateTime.Now.Year > last.Year) {
-				if (DateTime.Now.DayOfYear == 1) {
+				if (DateTime.Now.DayOfYear == 1 && DateTime.Now.Date.AddDays (-1) == last.Date) {
 					_lastOpen = DateTime.Now.ToBinary ();
 					return true;
 				} 

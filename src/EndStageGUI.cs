@@ -24,7 +24,7 @@ public class EndStageGUI : UIFadeAnimate
     private int rewardGold;
     public override void Show(Action callback = null)
     {
-        base.Show();
+        base.Show(callback);
     }
     /// <summary>
     /// Gold and stage progress are granted here, so each call on a win grants them again.

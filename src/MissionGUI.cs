@@ -17,7 +17,7 @@ public class MissionGUI : UIFadeAnimate
     public override void Show(Action callback = null)
     {
         base.Show(callback);
-        // Each Show adds one new row per mission under contentHolder.
+        // Each Show sets one row per mission under contentHolder, reusing the rows of an earlier Show.
         Init();
     }
 
@@ -32,7 +32,7 @@ public class MissionGUI : UIFadeAnimate
 
 		foreach (BaseMission mission in currentMission)
 		{
-			var itemView = Instantiate(cellItemTemplate);
+			var itemView = index < contentHolder.childCount ? contentHolder.GetChild(index).GetComponent<MissionItemView>() : Instantiate(cellItemTemplate);
 			itemView.gameObject.SetActive(true);
 			itemView.transform.SetParent(contentHolder);
 			itemView.transform.localScale = Vector3.one;

@@ -32,7 +32,8 @@ public class ResumeGUI : MonoBehaviour
             Time.timeScale = 1f;
             gameObject.SetActive(false);
         });
-        tweenCounting.timeScale = 1f;
+        // The countdown runs while game time is stopped.
+        tweenCounting.SetUpdate(true);
     }
 
     private void SetTextAnimate(string text)
@@ -41,6 +42,6 @@ public class ResumeGUI : MonoBehaviour
         textCounting.transform.localScale = Vector3.one * 1.5f;
         textCounting.transform.DOKill();
         var tween = textCounting.transform.DOScale(Vector3.one, 1f).SetEase(Ease.InBack);
-        tween.timeScale = 1f;
+        tween.SetUpdate(true);
     }
 }

@@ -26,7 +26,8 @@ public class RoadBest : MonoBehaviour
 
     private void DoBestAnimate()
     {
-        var localScale = (Vector2) transform.localScale;
+        // The rest scale, as ResetPosition sets it, so a pulse cut short is not taken as the base.
+        var localScale = new Vector2(transform.parent.localScale.x, 1);
         var seq = DOTween.Sequence();
         // Stops earlier tweens on this transform so two pulses never fight. Scale (2,1) pulses to
         // (3,1.5) and settles back.

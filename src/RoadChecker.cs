@@ -57,9 +57,9 @@ public class RoadChecker : MonoBehaviour
     {
         for (int i = 0; i < colliders.Length; i++)
         {
-            // A hit counts only for an object other than exclude, and only when exclude's name
-            // lacks "circle".
-            if (colliders[i].transform.CompareTag(tag) && exclude != null && colliders[i].gameObject != exclude && !exclude.name.Contains("circle"))
+            // Without exclude every hit counts; with it, a hit counts only for an object other than
+            // exclude, and only when exclude's name lacks "circle".
+            if (colliders[i].transform.CompareTag(tag) && (exclude == null || colliders[i].gameObject != exclude && !exclude.name.Contains("circle")))
             {
                 return true;
             }

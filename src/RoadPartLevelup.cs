@@ -49,9 +49,9 @@ public class RoadPartLevelup : MonoBehaviour
     {
         if (collision.CompareTag("Player"))
         {
-            // A z rotation within 45 degrees of 0 or 180 counts as horizontal, e.g. 170 % 180 =
-            // 170 is not, 190 gives 10 which is.
-            bool isHorizontal = Mathf.Abs(transform.eulerAngles.z % 180) < 45;
+            // A z rotation within 45 degrees of 0 or 180 counts as horizontal, e.g. 10, 170, 190
+            // and 350 do, 100 does not.
+            bool isHorizontal = Mathf.Abs((transform.eulerAngles.z + 45) % 180 - 45) < 45;
 
             // Passes the align x for horizontal sections and y otherwise, plus the end point's
             // local y.

@@ -46,9 +46,8 @@ public class Serializer
 	public static void Save<T>(string filename, T data) where T : class
 	{
 		string p = persistentFolder + "/" + filename;
-		// OpenWrite does not shorten an existing file; a shorter save can leave old bytes after
-		// the new data.
-		using (Stream stream = File.OpenWrite(p))
+		// Create empties an existing file, so no old bytes are left after the new data.
+		using (Stream stream = File.Create(p))
 		{
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Serialize(stream, data);

@@ -39,6 +39,8 @@ public class ShadowParallax : MonoBehaviour {
 			_shadow.localEulerAngles = Vector3.zero;
 			_shadow.localScale = Vector3.one;
 			spr = _shadow.gameObject.AddComponent<SpriteRenderer> ();
+		} else {
+			spr = _shadow.GetComponent<SpriteRenderer> ();
 		}
 		// Shadow copies the current sprite, tinted black with 30% alpha.
 		spr.sprite = GetComponent<SpriteRenderer> ().sprite;

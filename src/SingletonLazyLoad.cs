@@ -12,8 +12,7 @@ public class SingletonLazyLoad<T> : MonoBehaviour where T : SingletonLazyLoad<T>
     {
         get
         {
-            // After the first destruction, including a scene unload, the flag stays set and
-            // Instance returns null even in the next scene.
+            // Once the application quits, the flag stays set and Instance returns null.
             if (applicationIsQuitting) {
                 Debug.LogWarning ("[Singleton] Instance '" + typeof (T) +
 					"' already destroyed on application quit." +
@@ -59,9 +58,10 @@ public class SingletonLazyLoad<T> : MonoBehaviour where T : SingletonLazyLoad<T>
     }
 
     /// <summary>
-    /// A static flag, so destroying one instance disables lazy creation for T from then on.
+    /// A static flag, set when the application quits, so no instance is created while it shuts
+    /// down; a scene unload or a duplicate removed in Awake does not set it.
     /// </summary>
-    public void OnDestroy ()
+    public void OnApplicationQuit ()
     {
         applicationIsQuitting = true;
     }

@@ -1,7 +1,7 @@
 using UnityEngine;
 /// <summary>
-/// Instance creates a new GameObject on demand when none exists, except after any instance has been
-/// destroyed.
+/// Instance creates a new GameObject on demand when none exists, except once the application is
+/// quitting.
 /// </summary>
 public class SingletonLazyLoadDontDestroy<T> : MonoBehaviour where T : SingletonLazyLoadDontDestroy<T>
 {
@@ -12,8 +12,8 @@ public class SingletonLazyLoadDontDestroy<T> : MonoBehaviour where T : Singleton
     {
         get
         {
-            // Once any instance of T has been destroyed this returns null for good, so callers
-            // must check HasInstance or handle null.
+            // Once the application quits this returns null for good, so callers must check
+            // HasInstance or handle null.
             if (applicationIsQuitting) {
                 Debug.LogWarning ("[Singleton] Instance '" + typeof (T) +
 					"' already destroyed on application quit." +
@@ -60,10 +60,10 @@ public class SingletonLazyLoadDontDestroy<T> : MonoBehaviour where T : Singleton
     }
 
     /// <summary>
-    /// Sets the flag for any destroyed instance, including duplicates removed in Awake, so it
-    /// blocks later lazy creation.
+    /// A static flag, set when the application quits, so no instance is created while it shuts
+    /// down; a scene unload or a duplicate removed in Awake does not set it.
     /// </summary>
-    public void OnDestroy ()
+    public void OnApplicationQuit ()
     {
         applicationIsQuitting = true;
     }

@@ -77,14 +77,14 @@ public class SpawnChance
         {
             int totalWeight = objList.Sum(o => o.spawnChance);
             // Roll is 0 to total inclusive; bands are scanned from the end and a shared border
-            // goes to the later item.
+            // goes to the later item. An object with no chance has no band.
             int roll = Random.Range(0, totalWeight + 1);
             int rollRef = totalWeight;
             int index = -1;
             for (int i = objList.Count - 1; i >= 0; i--)
             {
                 rollRef -= objList[i].spawnChance;
-                if (roll >= rollRef && roll <= rollRef + objList[i].spawnChance)
+                if (objList[i].spawnChance > 0 && roll >= rollRef && roll <= rollRef + objList[i].spawnChance)
                 {
                     index = i;
                     break;
@@ -113,10 +113,10 @@ public class SpawnChance
 
     public int GetItemId()
     {
-        // Remembers the slot drawn, so GetItemIdNext continues from that number.
-        _randomLast = Random.Range (0, _spawnChances.Length);
+        // Remembers the object drawn, so GetItemIdNext continues from its index.
+        _randomLast = _spawnChances[Random.Range (0, _spawnChances.Length)];
 
-        return _spawnChances[_randomLast];
+        return _randomLast;
     }
 
     /// <summary>

@@ -191,9 +191,9 @@ public class StageScrollView : MonoBehaviour
 
     private StageItemRange GetRangeOfIndex(int index, int numberOfStagesPerItem)
     {
-        // Page 0 starts at stage 1; the end is clamped to the last stage.
+        // Page 0 holds stages 1 to 12; the end is clamped to the last stage.
         int startIdx = (index * numberOfStagesPerItem) + 1;
-        int endIdx = Mathf.Clamp(startIdx + numberOfStagesPerItem, 0, GetMaxStage());
+        int endIdx = Mathf.Clamp(startIdx + numberOfStagesPerItem - 1, 0, GetMaxStage());
         return new StageItemRange(startIdx, endIdx);
     }
 

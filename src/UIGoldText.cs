@@ -15,7 +15,8 @@ public class UIGoldText : MonoBehaviour
         // Updates are only received while the object is enabled.
         ScoreHandler.onSpecialPointUpdated += OnSpecialPointUpdate;
         
-        textGold.text = PlayerPrefs.GetInt("SPECIALPOINTS", 0) + " <sprite=0>";
+        currentGold = PlayerPrefs.GetInt("SPECIALPOINTS", 0);
+        textGold.text = currentGold + " <sprite=0>";
     }
 
     void OnDisable()

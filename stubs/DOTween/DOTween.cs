@@ -1,6 +1,6 @@
 // Stand-in for DOTween (not DOTween's code): a small tween engine with the part of DG.Tweening that the game calls.
-// Tweens advance on the stand-in engine's frames (DOTween.ManualUpdate, called by Engine.Step) by game time times
-// their timeScale, take their start value on their first step, land exactly on the end value, then call OnComplete.
+// Tweens advance on the stand-in engine's frames (DOTween.ManualUpdate, called by Engine.Step) by game time (or, after
+// SetUpdate(true), time that ignores Time.timeScale) times their timeScale, take their start value on their first step, land exactly on the end value, then call OnComplete.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,6 +15,7 @@ namespace DG.Tweening
     public abstract class Tween
     {
         public float timeScale = 1f;
+        internal bool independentUpdate;
         internal object target;
         internal TweenCallback onComplete;
         internal bool killed;
@@ -129,7 +130,7 @@ namespace DG.Tweening
                     t.Kill();
                     continue;
                 }
-                if (t.Advance(deltaTime * t.timeScale) < 0f || t.killed) continue;
+                if (t.Advance((t.independentUpdate ? unscaledDeltaTime : deltaTime) * t.timeScale) < 0f || t.killed) continue;
                 t.Kill();
                 t.onComplete?.Invoke();
             }
@@ -173,6 +174,12 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
+            return t;
+        }
+
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            t.independentUpdate = isIndependentUpdate;
             return t;
         }
 
