@@ -37,7 +37,8 @@ public class RoadChecker : MonoBehaviour
 
     public bool CheckCamera(Vector2 posx, Vector2 posy, bool isinvert = false)
     {
-        var colliders = GetOverlapped(posx, posy, isinvert);
+        // The sections pass their check points' world positions, not offsets from this checker.
+        var colliders = Physics2D.OverlapAreaAll(posx, posy);
         return DetectTag(colliders, "MainCamera");
     }
 

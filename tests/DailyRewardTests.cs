@@ -105,6 +105,12 @@ public class DailyRewardTests
         var bought = CarSkinHolder.Instance.GetBoughtItemsNames();
         Assert.Contains(days[car].carName, bought);
         Assert.Contains(Constant.DEFAULT_CAR, bought);
+
+        // An owned id that holds the car's id in it is another car.
+        StartWith(DaysBack(1), DaysBack(car), car, Constant.DEFAULT_CAR + ",1" + days[car].carName + ",");
+        Engine.Run(2.1f);
+        Claim();
+        Assert.Contains(days[car].carName, CarSkinHolder.Instance.GetBoughtItemsNames());
     }
 
     [Fact]

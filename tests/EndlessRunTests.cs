@@ -30,6 +30,37 @@ public class EndlessRunTests
         Engine.Run(1.1f);
         Assert.True(TestScene.Shown("DeathPanel"));
         Assert.InRange(TestScene.Get<UnityEngine.UI.Image>(UIController.Instance, "_imageFillSecondChance").fillAmount, 0.5f, 0.99f);
+
+        // A second chance taken while paused still counts down, then play goes on.
+        Assert.True(Program.Click("Pause", "OnPauseButtonClick"));
+        Assert.True(Program.Click("SecondChance", "OnClickSecondChance"));
+        TestScene.Until(() => GameplayController.instance.state == states.PLAY, 4f);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void APassedSectionStillInViewIsHiddenOnlyOnceItLeavesTheCamera()
+    {
+        TestScene.StartPlaying();
+        RoadPart part = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<RoadPart>()).Where(p => p != null)
+            .OrderBy(p => Vector2.Distance(p.transform.position, car.transform.position)).First();
+        TestScene.Call(part, "Disable");
+        Assert.True(part.gameObject.activeSelf);
+        TestScene.Until(() => !part.gameObject.activeSelf, 5f);
+    }
+
+    [Fact]
+    public void ALevelUpSectionNearlyUpsideDownAlignsTheCarAcrossItsLane()
+    {
+        TestScene.StartPlaying();
+        var prefab = TestScene.Get<RoadPart>(LevelController.Instance, "_roadPrefabLevelup");
+        var levelup = Object.Instantiate(prefab.gameObject).GetComponent<RoadPartLevelup>();
+        float x = car.transform.position.x;
+        levelup.transform.position = car.transform.position + new Vector3(50f, -100f, 0f);
+        levelup.transform.eulerAngles = new Vector3(0f, 0f, 350f);
+        TestScene.Call(levelup, "OnColliderEnter", car.GetComponent<Collider2D>());
+        TestScene.Frames(3);
+        Assert.True(car.transform.position.x > x + 1f);
     }
 
     [Fact]

@@ -56,6 +56,10 @@ public class MissionTests
         Assert.True(Program.Click("MissionClose", "Close"));
         Assert.True(TestScene.Shown("HomeMenu"));
         TestScene.Until(() => !TestScene.Shown("Missions"), 2f);
+
+        OpenMissions();
+        Assert.Equal(Missions.Count, MissionGUI.instance.contentHolder.childCount);
+        Assert.Equal("progress 0/3", Row(2));
     }
 
     [Fact]

@@ -201,7 +201,12 @@ public class ServicesTests
         Assert.True(TestScene.Shown("ShopNotice"));
         Gems = 5 * Constant.MONEY_RANDOM_CAR;
         OpenShop();
-        for (int i = 0; i < 4; i++) Click("RandomUnlock", "OnTouch_RandomUnlockButton");
+        for (int i = 0; i < 3; i++) Click("RandomUnlock", "OnTouch_RandomUnlockButton");
+        Click("ShopBack", "OnTouch_BackButton");
+        Engine.Run(0.4f);
+        Assert.True(TestScene.Shown("ShopNotice"), "one car is still locked");
+        OpenShop();
+        Click("RandomUnlock", "OnTouch_RandomUnlockButton");
         Click("ShopBack", "OnTouch_BackButton");
         Engine.Run(0.4f);
         Assert.Equal(Constant.MONEY_RANDOM_CAR, Gems);

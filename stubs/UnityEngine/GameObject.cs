@@ -284,10 +284,11 @@ namespace UnityEngine
             ls = scale;
         }
 
-        // Moves this transform under p with its local pose kept; waking or sleeping follows the new hierarchy.
+        // Moves this transform under p with its local pose kept; waking or sleeping follows the new hierarchy. The same
+        // parent again keeps its place among the children, as in Unity.
         internal void Reparent(Transform p)
         {
-            if (p is not null && (p.destroyed || p.IsChildOf(this))) return;
+            if (ReferenceEquals(p, parentT) || p is not null && (p.destroyed || p.IsChildOf(this))) return;
             bool was = go.activeInHierarchy;
             parentT?.children.Remove(this);
             parentT = p;
