@@ -1,6 +1,7 @@
 // Stand-in for DOTween (not DOTween's code): a small tween engine with the part of DG.Tweening that the game calls.
 // Tweens advance on the stand-in engine's frames (DOTween.ManualUpdate, called by Engine.Step) by game time (or, after
-// SetUpdate(true), time that ignores Time.timeScale) times their timeScale, take their start value on their first step, land exactly on the end value, then call OnComplete.
+// SetUpdate(true), time that ignores Time.timeScale) times their timeScale, take their start value on their first step,
+// land exactly on the end value, then call OnComplete.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
