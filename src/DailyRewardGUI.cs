@@ -141,7 +141,7 @@ public class DailyRewardGUI : UIFadeAnimate
 
             // Bought cars are kept as a comma-separated string, and a name already in the list is
             // not appended again.
-            if (Array.IndexOf(itemsBoughtString.Split(','), claimedItem.info.carName) < 0)
+            if (!CarSkinHolder.Instance.GetBoughtItemsNames().Contains(claimedItem.info.carName))
             {
                 itemsBoughtString = itemsBoughtString + claimedItem.info.carName + ",";
 

@@ -35,7 +35,7 @@ public class RoadChecker : MonoBehaviour
         return false;
     }
 
-    public bool CheckCamera(Vector2 posx, Vector2 posy, bool isinvert = false)
+    public bool CheckCamera(Vector2 posx, Vector2 posy)
     {
         // The sections pass their check points' world positions, not offsets from this checker.
         var colliders = Physics2D.OverlapAreaAll(posx, posy);
