@@ -259,12 +259,12 @@ public class Car : Singleton<Car>
 				screech_audio.Play();
 			}
 			angleTest = Vector2.Angle(base.transform.up, _slingPoint.position - base.transform.position);
-			float num = Vector2.Distance(base.transform.position, _slingPoint.position);
+			float distance = Vector2.Distance(base.transform.position, _slingPoint.position);
 			// The joint distance only ever shrinks, so the car can tighten its circle but never
 			// swing wider.
-			if (num < _distanceJoint.distance)
+			if (distance < _distanceJoint.distance)
 			{
-				_distanceJoint.distance = num;
+				_distanceJoint.distance = distance;
 			}
 			// Past 90 degrees the sling point is behind the car's heading; only then is the car
 			// turned to face it and the drift effects started.
@@ -650,14 +650,14 @@ public class Car : Singleton<Car>
 	{
 		// Buckets the heading into 45-degree steps within 0..180; buckets 0 and 4 (vertical)
 		// measure the x gap to the sling point, the rest the y gap.
-		int num = Mathf.RoundToInt(base.transform.eulerAngles.z % 180f / 45f);
-		bool flag = num == 0 || num == 4;
-		float num2 = 0f;
-		num2 = ((!flag) ? Mathf.Abs(_slingPoint.position.y - base.transform.position.y) : Mathf.Abs(_slingPoint.position.x - base.transform.position.x));
+		int bucket = Mathf.RoundToInt(base.transform.eulerAngles.z % 180f / 45f);
+		bool isVertical = bucket == 0 || bucket == 4;
+		float gap = 0f;
+		gap = ((!isVertical) ? Mathf.Abs(_slingPoint.position.y - base.transform.position.y) : Mathf.Abs(_slingPoint.position.x - base.transform.position.x));
 		_isSlingCheckedPerfect = true;
 		// Perfect when that gap is within the delta of the target, e.g. 1.9 ± 0.5 accepts 1.4 to
 		// 2.4.
-		return Mathf.Abs(_perfectDriftDistance - num2) <= _perfectDriftDelta;
+		return Mathf.Abs(_perfectDriftDistance - gap) <= _perfectDriftDelta;
 	}
 
 	private void DoFeverTrailAnimate(bool isAppear)

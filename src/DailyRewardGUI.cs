@@ -51,11 +51,11 @@ public class DailyRewardGUI : UIFadeAnimate
 
         int currentDay = DailyRewardManager.Instance.DayOfReward;
 
-        bool still = DailyRewardManager.Instance.HasReward;
+        bool hasReward = DailyRewardManager.Instance.HasReward;
 
         // With a reward pending, DayOfReward 3 gives currentDay 2. Days below 2 show as claimed
         // and day 3 is the one highlighted.
-        currentDay -= still ? 1 : 0;
+        currentDay -= hasReward ? 1 : 0;
 
         DailyRewardManager.Instance.GetDailyInfos().ForEach(i =>
         {

@@ -98,7 +98,7 @@ public abstract class PopupBase : MonoBehaviour, IPopup
     {
         // RemovePopup runs only after the hide animation reports completion, or at once when there
         // is no animation.
-        Action temp = () =>
+        Action onHidden = () =>
         {
             PopupManager.Instance.RemovePopup(this);
 
@@ -109,12 +109,12 @@ public abstract class PopupBase : MonoBehaviour, IPopup
 
         if (customAnimations != null)
         {
-            customAnimations(gameObject, false, temp);
+            customAnimations(gameObject, false, onHidden);
         }
         else
         {
 			cachedGO.SetActive (false);
-            temp();
+            onHidden();
         }
     }
 

@@ -13,8 +13,8 @@ public class RoadFinish : MonoBehaviour
     public void ResetPosition()
     {
         // Copies the parent's x scale so a mirrored section also mirrors the mark; y stays 1.
-        float y = transform.parent.localScale.x;
-        transform.localScale = new Vector2(y, 1f);
+        float x = transform.parent.localScale.x;
+        transform.localScale = new Vector2(x, 1f);
     }
 
     public void Active()

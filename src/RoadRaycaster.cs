@@ -25,9 +25,9 @@ public class RoadRaycaster : MonoBehaviour
     {
 
         // Direction points from the second point to the first, so the ray runs that way.
-        Vector3 writePos = (pointFirst.position - pointSecond.position);
+        Vector3 direction = (pointFirst.position - pointSecond.position);
 
-        RaycastHit2D hitCollaider = Physics2D.Raycast(pointSecond.position, writePos.normalized);
+        RaycastHit2D hitCollaider = Physics2D.Raycast(pointSecond.position, direction.normalized);
 
         if (hitCollaider.collider != null)
         {

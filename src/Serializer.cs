@@ -16,13 +16,13 @@ public class Serializer
 
 	public static T Load<T>(string filename) where T : class
 	{
-		string p = persistentFolder + "/" + filename;
-		if (File.Exists(p))
+		string path = persistentFolder + "/" + filename;
+		if (File.Exists(path))
 		{
 			try
 			{
 				// Any read failure is logged and gives null, the same as a missing file.
-				using (Stream stream = File.OpenRead(p))
+				using (Stream stream = File.OpenRead(path))
 				{
 					BinaryFormatter bf = new BinaryFormatter();
 					// Lets through only the types IsAllowed accepts, so other types in the file
@@ -45,9 +45,9 @@ public class Serializer
 
 	public static void Save<T>(string filename, T data) where T : class
 	{
-		string p = persistentFolder + "/" + filename;
+		string path = persistentFolder + "/" + filename;
 		// Create empties an existing file, so no old bytes are left after the new data.
-		using (Stream stream = File.Create(p))
+		using (Stream stream = File.Create(path))
 		{
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Serialize(stream, data);

@@ -90,9 +90,9 @@ public class StageScrollView : MonoBehaviour
 
     private StageScrollView_Item CreateNewItem()
     {
-        GameObject rankE = GameObject.Instantiate(stageScrollViewItemPrefab, stageHolder);
-        StageScrollView_Item rankItem = rankE.GetComponent<StageScrollView_Item>();
-        return rankItem;
+        GameObject itemObject = GameObject.Instantiate(stageScrollViewItemPrefab, stageHolder);
+        StageScrollView_Item item = itemObject.GetComponent<StageScrollView_Item>();
+        return item;
     }
 
     private int GetMaxStage()
