@@ -256,13 +256,6 @@ public class AdManager : SingletonDontDestroy<AdManager>
 
     public void RequestRewardVideo(Action callback, Action failedAction)
     {
-        Action postCallback = () =>
-        {
-            if (callback != null)
-            {
-                callback();
-            }
-        };
         if (!rewardBasedVideo.IsLoaded() || Application.internetReachability == NetworkReachability.NotReachable)
         {
             LoadRewardAdmob();

@@ -174,8 +174,7 @@ public class BaseMission : ScriptableObject
     public virtual bool CompletionCheck()
     {
         // Reaching or passing Target counts as done.
-        var check = CurrentValue >= Target;
-        return check;
+        return CurrentValue >= Target;
     }
 
     /// <summary>

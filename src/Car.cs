@@ -482,7 +482,7 @@ public class Car : Singleton<Car>
 		angleCorrection += ((Mathf.Abs(angleCorrection / 45f) > 1f) ? (-90f) : 0f);
 		rotationTarget = base.transform.eulerAngles.z - angleCorrection;
 		// Scored only once per sling point and only if the point is still overlapped at release.
-		if ((bool)_slingPoint && !_isSlingCheckedPerfect)
+		if (_slingPoint && !_isSlingCheckedPerfect)
 		{
 			if (IsSlingExitPerfect())
 			{
@@ -582,7 +582,7 @@ public class Car : Singleton<Car>
 		else
 		{
 			_isTrailsOn = false;
-			if ((bool)_trailsCurrent)
+			if (_trailsCurrent)
 			{
 				// Trails are only unparented, not returned to the pool here, so the last trail
 				// stays in place behind the car.
@@ -652,8 +652,7 @@ public class Car : Singleton<Car>
 		// measure the x gap to the sling point, the rest the y gap.
 		int bucket = Mathf.RoundToInt(base.transform.eulerAngles.z % 180f / 45f);
 		bool isVertical = bucket == 0 || bucket == 4;
-		float gap = 0f;
-		gap = ((!isVertical) ? Mathf.Abs(_slingPoint.position.y - base.transform.position.y) : Mathf.Abs(_slingPoint.position.x - base.transform.position.x));
+		float gap = ((!isVertical) ? Mathf.Abs(_slingPoint.position.y - base.transform.position.y) : Mathf.Abs(_slingPoint.position.x - base.transform.position.x));
 		_isSlingCheckedPerfect = true;
 		// Perfect when that gap is within the delta of the target, e.g. 1.9 ± 0.5 accepts 1.4 to
 		// 2.4.

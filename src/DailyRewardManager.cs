@@ -124,15 +124,13 @@ public class DailyRewardManager : Singleton<DailyRewardManager> {
 	{
 		long output = 0;
 		// A missing key reads as -1, meaning never opened; unparsable text becomes 0.
-		var data = PlayerPrefs.GetString (key, "-1");
-		Int64.TryParse (data, out output);
+		Int64.TryParse (PlayerPrefs.GetString (key, "-1"), out output);
 		return output;
 	}
 
 	private void SetValue(string key, long value)
 	{
-		var data = value.ToString ();
-		PlayerPrefs.SetString (key, data);
+		PlayerPrefs.SetString (key, value.ToString ());
 		PlayerPrefs.Save ();
 	}
 }

@@ -19,7 +19,7 @@ public class FPSDisplay : SingletonDontDestroy<FPSDisplay> {
         Rect rect = new Rect(0, 0, w, h * 2 / 100);
         style.alignment = TextAnchor.UpperLeft;
         // Font height is 2% of screen height, e.g. 40 px on a 2000 px tall screen.
-        style.fontSize = (int)(h * 2 / 100);
+        style.fontSize = h * 2 / 100;
         style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
         float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;

@@ -285,8 +285,6 @@ public class LevelController : Singleton<LevelController>
 		// The drawn index is used on roads, so the low-level set is really used.
 		RoadPart rp = roads[rnd];
 
-		int timer = 0;
-		int MAX_TIMER = 100;
 		// After two net turns one way, the limit lets only turns back the other way through; the
 		// left side mirrors the right.
 		int left = dir <= -2 ? -1 : dir < 0 ? -2 : -1;

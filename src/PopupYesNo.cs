@@ -27,15 +27,15 @@ public class PopupYesNo : PopupBase
 	/// </summary>
 	public void SetUp(string key, string cancelText = "Cancel", string okText = "OK", Action okCallback = null, Action cancelCallback = null)
 	{
-		if ((bool)messageContentLabel)
+		if (messageContentLabel)
 		{
 			messageContentLabel.text = key;
 		}
-		if ((bool)cancelLabel)
+		if (cancelLabel)
 		{
 			cancelLabel.text = cancelText;
 		}
-		if ((bool)okLabel)
+		if (okLabel)
 		{
 			okLabel.text = okText;
 		}

@@ -26,7 +26,6 @@ public class AOSLocalPushNoti : ILocalPushNoti
 	/// </summary>
 	public void StartTheSchedule (List<string> textList, List<float> notiTime)
 	{
-		float gap = 24;  
 		notiTime.ForEach (t => 
 			AddSchedule (textList [UnityEngine.Random.Range (0, textList.Count)], DateTime.Now.AddHours (t)));  
 	}

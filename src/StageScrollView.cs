@@ -91,8 +91,7 @@ public class StageScrollView : MonoBehaviour
     private StageScrollView_Item CreateNewItem()
     {
         GameObject itemObject = GameObject.Instantiate(stageScrollViewItemPrefab, stageHolder);
-        StageScrollView_Item item = itemObject.GetComponent<StageScrollView_Item>();
-        return item;
+        return itemObject.GetComponent<StageScrollView_Item>();
     }
 
     private int GetMaxStage()
