@@ -151,7 +151,7 @@ public static partial class SceneBuilder
         var perfect = Ui("PerfectEffect", canvas);
         Add<UIController>(canvasGo, ("_panelGame", game), ("_panelDeath", death), ("_imageFillSecondChance", fill),
             ("_buttonSecondChance", second.gameObject), ("_panelLevelUp", levelUp), ("_levelUpTime", 1.5f),
-            ("_timeSecondChance", 5f), ("animPrefect", perfect.AddComponent<Animator>()), ("lbPerfect", perfect.AddComponent<TextMeshPro>()));
+            ("_timeSecondChance", Constant.CONTINUES_TIME), ("animPrefect", perfect.AddComponent<Animator>()), ("lbPerfect", perfect.AddComponent<TextMeshPro>()));
 
         // Shop: one item per car skin, a random unlock, back; its own camera, off till the shop shows
         var shop = Panel<ShopHandler>("Shop", canvas, false);
