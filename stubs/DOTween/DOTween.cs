@@ -1,6 +1,6 @@
 // Stand-in for DOTween (not DOTween's code): a small tween engine with the part of DG.Tweening that the game calls.
 // Tweens advance on the stand-in engine's frames (DOTween.ManualUpdate, called by Engine.Step) by game time (or, after
-// SetUpdate(true), time that ignores Time.timeScale) times their timeScale, take their start value on their first step,
+// SetUpdate(true), time that ignores Time.timeScale), take their start value on their first step,
 // land exactly on the end value, then call OnComplete.
 using System;
 using System.Collections.Generic;
@@ -11,11 +11,10 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad, InBack, OutBack, InOutBack }
+    public enum Ease { Linear, OutQuad, InBack, OutBack, InOutBack }
 
     public abstract class Tween
     {
-        public float timeScale = 1f;
         internal bool independentUpdate;
         internal object target;
         internal TweenCallback onComplete;
@@ -131,7 +130,7 @@ namespace DG.Tweening
                     t.Kill();
                     continue;
                 }
-                if (t.Advance((t.independentUpdate ? unscaledDeltaTime : deltaTime) * t.timeScale) < 0f || t.killed) continue;
+                if (t.Advance(t.independentUpdate ? unscaledDeltaTime : deltaTime) < 0f || t.killed) continue;
                 t.Kill();
                 t.onComplete?.Invoke();
             }
@@ -234,9 +233,7 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return -t * (t - 2f);
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
                 case Ease.InBack: return t * t * ((S + 1f) * t - S);
                 case Ease.OutBack: t -= 1f; return t * t * ((S + 1f) * t + S) + 1f;
                 default:

@@ -2,28 +2,17 @@
 // at once; showing a full-screen ad pauses the app as a phone does (OnApplicationPause true, then false), a reward video
 // is watched to its end, and whatever is shown is logged.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
     public class AdRequest
     {
-        public readonly IReadOnlyList<string> TestDevices;
-
-        AdRequest(List<string> testDevices) { TestDevices = testDevices; }
-
         public class Builder
         {
-            readonly List<string> testDevices = new List<string>();
+            public Builder AddTestDevice(string deviceId) => this;
 
-            public Builder AddTestDevice(string deviceId)
-            {
-                testDevices.Add(deviceId);
-                return this;
-            }
-
-            public AdRequest Build() => new AdRequest(new List<string>(testDevices));
+            public AdRequest Build() => new AdRequest();
         }
     }
 
@@ -44,11 +33,7 @@ namespace GoogleMobileAds.Api
         public string Message { get; set; }
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public class Reward : EventArgs { }
 
     internal static class FullScreenAd
     {
@@ -143,7 +128,7 @@ namespace GoogleMobileAds.Api
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
                 OnAdStarted?.Invoke(this, EventArgs.Empty);
-                OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }

@@ -39,20 +39,15 @@ namespace UnityEngine
                     string key = Unescape(p[0]), v = Unescape(p[2]);
                     if (p[1] == "string") data[key] = v;
                     else if (p[1] == "int" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) data[key] = i;
-                    else if (p[1] == "float" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) data[key] = f;
                 }
                 return data;
             }
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Data[key] = value;
-        public static void SetFloat(string key, float value) => Data[key] = value;
         public static void SetString(string key, string value) => Data[key] = value ?? "";
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) => Data.Remove(key);
         public static void DeleteAll() => Data.Clear();
 
         // Forgets what is in memory; the next read loads the file again (tests).
@@ -63,8 +58,8 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var kv in Data)
             {
-                string type = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
-                string value = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                string type = kv.Value is int ? "int" : "string";
+                string value = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(Escape(kv.Key)).Append('\t').Append(type).Append('\t').Append(Escape(value)).Append('\n');
             }
             File.WriteAllText(FilePath, sb.ToString());
@@ -126,7 +121,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -140,7 +134,6 @@ namespace UnityEngine
         static TouchPhase? touch;
 
         public static Vector3 mousePosition => new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static int touchCount => touch.HasValue ? 1 : 0;

@@ -378,14 +378,13 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double now, unscaledNow;
+        internal static double now;
         static float scale = 1f;
 
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime => 0.02f;
         public static float time => (float)now;
-        public static float unscaledTime => (float)unscaledNow;
         public static int frameCount { get; private set; }
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
 
@@ -396,12 +395,11 @@ namespace UnityEngine
             deltaTime = (float)dt;
             unscaledDeltaTime = 0.02f;
             now += dt;
-            unscaledNow += 0.02;
         }
 
         internal static void Reset()
         {
-            now = unscaledNow = 0;
+            now = 0;
             scale = 1f;
             deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;

@@ -55,8 +55,6 @@ namespace UnityEngine
             else if (!was && activeInHierarchy) Engine.Activate(this);
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         internal Component Attach(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
@@ -139,7 +137,6 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     }
@@ -177,17 +174,12 @@ namespace UnityEngine
             return Engine.StartRoutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && ReferenceEquals(routine.owner, this)) routine.done = true;
-        }
-
         public void StopAllCoroutines() => Engine.StopRoutines(this);
 
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -204,7 +196,6 @@ namespace UnityEngine
         public Transform root => parentT is null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // The world matrix has a negative determinant (an odd number of negative scales up the chain, this one included).
         bool Mirrored => (ls.x * ls.y * ls.z < 0f) != (parentT != null && parentT.Mirrored);
@@ -232,8 +223,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
         public Vector3 lossyScale => parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
         public Matrix4x4 localToWorldMatrix

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static Vector2 one => new Vector2(1f, 1f);
         public static Vector2 up => new Vector2(0f, 1f);
         public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
         public static Vector2 right => new Vector2(1f, 0f);
 
         public float sqrMagnitude => x * x + y * y;
@@ -31,8 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public void Normalize() { this = normalized; }
-
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 
@@ -44,20 +41,6 @@ namespace UnityEngine
         }
 
         public static float SignedAngle(Vector2 from, Vector2 to) => Angle(from, to) * Mathf.Sign(from.x * to.y - from.y * to.x);
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            Vector2 d = target - current;
-            float sq = d.sqrMagnitude;
-            if (sq == 0f || (maxDistanceDelta >= 0f && sq <= maxDistanceDelta * maxDistanceDelta)) return target;
-            return current + d / (float)Math.Sqrt(sq) * maxDistanceDelta;
-        }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -88,10 +71,7 @@ namespace UnityEngine
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
-        public static Vector3 down => new Vector3(0f, -1f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
@@ -106,12 +86,9 @@ namespace UnityEngine
             }
         }
 
-        public void Normalize() { this = normalized; }
-
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
@@ -155,9 +132,6 @@ namespace UnityEngine
             float m = (float)Math.Sqrt(Dot(q, q));
             return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
-
-        public void Normalize() { this = Normalize(this); }
-        public Quaternion normalized => Normalize(this);
 
         public static Quaternion Inverse(Quaternion q)
         {
@@ -216,8 +190,6 @@ namespace UnityEngine
             if (d < 0f) d += 360f;
             return d >= 360f || d == 0f ? 0f : d;
         }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -343,10 +315,6 @@ namespace UnityEngine
             m20 = a[8], m21 = a[9], m22 = a[10], m23 = a[11], m30 = a[12], m31 = a[13], m32 = a[14], m33 = a[15]
         };
 
-        public float this[int row, int column] => ToArray()[row * 4 + column];
-
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             Vector3 c0 = q * new Vector3(s.x, 0f, 0f), c1 = q * new Vector3(0f, s.y, 0f), c2 = q * new Vector3(0f, 0f, s.z);
@@ -373,11 +341,6 @@ namespace UnityEngine
             m10 * p.x + m11 * p.y + m12 * p.z + m13,
             m20 * p.x + m21 * p.y + m22 * p.z + m23);
 
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            m00 * v.x + m01 * v.y + m02 * v.z,
-            m10 * v.x + m11 * v.y + m12 * v.z,
-            m20 * v.x + m21 * v.y + m22 * v.z);
-
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             float[] x = a.ToArray(), y = b.ToArray(), r = new float[16];
@@ -386,65 +349,6 @@ namespace UnityEngine
                     for (int k = 0; k < 4; k++)
                         r[i * 4 + j] += x[i * 4 + k] * y[k * 4 + j];
             return FromArray(r);
-        }
-
-        public float determinant => (float)Eliminate(ToArray(), null);
-
-        // Inverse of a singular matrix is the zero matrix.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                var inv = new double[16];
-                for (int i = 0; i < 4; i++) inv[i * 5] = 1.0;
-                if (Eliminate(ToArray(), inv) == 0.0) return new Matrix4x4();
-                var r = new float[16];
-                for (int i = 0; i < 16; i++) r[i] = (float)inv[i];
-                return FromArray(r);
-            }
-        }
-
-        // Gauss-Jordan with partial pivoting; returns the determinant and, when inv is given, turns it into the inverse.
-        static double Eliminate(float[] src, double[] inv)
-        {
-            var a = new double[16];
-            for (int i = 0; i < 16; i++) a[i] = src[i];
-            double det = 1.0;
-            for (int c = 0; c < 4; c++)
-            {
-                int p = c;
-                for (int r = c + 1; r < 4; r++)
-                    if (Math.Abs(a[r * 4 + c]) > Math.Abs(a[p * 4 + c])) p = r;
-                double pv = a[p * 4 + c];
-                if (pv == 0.0) return 0.0;
-                if (p != c)
-                {
-                    det = -det;
-                    for (int k = 0; k < 4; k++)
-                    {
-                        (a[c * 4 + k], a[p * 4 + k]) = (a[p * 4 + k], a[c * 4 + k]);
-                        if (inv != null) (inv[c * 4 + k], inv[p * 4 + k]) = (inv[p * 4 + k], inv[c * 4 + k]);
-                    }
-                }
-                det *= pv;
-                for (int k = 0; k < 4; k++)
-                {
-                    a[c * 4 + k] /= pv;
-                    if (inv != null) inv[c * 4 + k] /= pv;
-                }
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == c) continue;
-                    double f = a[r * 4 + c];
-                    if (f == 0.0) continue;
-                    for (int k = 0; k < 4; k++)
-                    {
-                        a[r * 4 + k] -= f * a[c * 4 + k];
-                        if (inv != null) inv[r * 4 + k] -= f * inv[c * 4 + k];
-                    }
-                }
-            }
-            return det;
         }
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture,
@@ -458,10 +362,8 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
@@ -472,27 +374,11 @@ namespace UnityEngine
         public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Tan(float f) => (float)Math.Tan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-
-        public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
 
@@ -512,11 +398,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
-        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
         public static Color Lerp(Color x, Color y, float t)
@@ -549,20 +430,13 @@ namespace UnityEngine
 
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
-
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
     public static class Random
     {
-        static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        static readonly System.Random rng = new System.Random();
 
         // 24-bit steps over [0, 1], both ends included.
         public static float value => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);

@@ -19,7 +19,6 @@ namespace UnityEngine
         internal virtual bool IsReal => !destroyed;
 
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public int GetInstanceID() => id;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -35,8 +34,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true);
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, true);
 
         public static void Destroy(Object obj, float t = 0f) => Engine.DestroyLater(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);

@@ -10,14 +10,10 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public float drag;
-        public float gravityScale = 1f;
-        public bool isKinematic;
-        internal Vector2? pendingPosition;
 
         public Rigidbody2D() { Physics2D.bodies.Add(this); }
 
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
 
         public Vector2 position
         {
@@ -32,15 +28,9 @@ namespace UnityEngine
         }
 
         public void MoveRotation(float angle) { rotation = angle; }
-        public void MovePosition(Vector2 p) { pendingPosition = p; }
     }
 
-    public class Joint2D : Behaviour
-    {
-        public bool enableCollision;
-    }
-
-    public class DistanceJoint2D : Joint2D
+    public class DistanceJoint2D : Behaviour
     {
         public Vector2 connectedAnchor;
         public float distance = 1f;
@@ -109,7 +99,6 @@ namespace UnityEngine
         public Collider2D collider;
         public Vector2 point;
         public float distance;
-        public Transform transform => collider != null ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
@@ -186,20 +175,15 @@ namespace UnityEngine
             {
                 if (b == null || b.gameObject == null || !b.gameObject.activeInHierarchy) continue;
                 DistanceJoint2D joint = b.GetComponent<DistanceJoint2D>();
-                bool held = joint != null && joint.isActiveAndEnabled && !b.isKinematic;
+                bool held = joint != null && joint.isActiveAndEnabled;
                 if (held && !joint.wasOn && joint.autoConfigureDistance)
                     joint.distance = Vector2.Distance(b.position, joint.connectedAnchor);
                 if (joint != null) joint.wasOn = held;
 
-                if (!b.isKinematic) b.velocity *= 1f / (1f + step * b.drag);
+                b.velocity *= 1f / (1f + step * b.drag);
                 Vector2 v = b.velocity;
-                if (b.pendingPosition == null && v.sqrMagnitude == 0f && !held)
-                {
-                    if (b.angularVelocity != 0f) b.rotation += b.angularVelocity * step;
-                    continue;
-                }
-                Vector2 p = b.pendingPosition ?? b.position + v * step;
-                b.pendingPosition = null;
+                if (v.sqrMagnitude == 0f && !held) continue;
+                Vector2 p = b.position + v * step;
                 if (held)
                 {
                     Vector2 r = p - joint.connectedAnchor;
@@ -208,7 +192,6 @@ namespace UnityEngine
                         p = joint.connectedAnchor + r * (joint.distance / len);
                 }
                 b.position = p;
-                if (b.angularVelocity != 0f) b.rotation += b.angularVelocity * step;
             }
             UpdateTriggers();
             return true;

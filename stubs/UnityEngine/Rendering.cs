@@ -38,9 +38,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
-        public int sortingOrder;
         public bool isVisible => false;
     }
 
@@ -48,7 +46,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class LineRenderer : Renderer
@@ -66,7 +63,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
     }
 
     public class TrailRenderer : Renderer
@@ -130,7 +126,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute;
+        public bool loop;
         bool playing;
 
         public bool isPlaying => playing;
@@ -144,7 +140,6 @@ namespace UnityEngine
         public readonly HashSet<string> triggers = new HashSet<string>();   // stand-in: the triggers set and not reset
 
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool b) && b;
     }
@@ -152,7 +147,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
