@@ -84,12 +84,6 @@ screen, 0 = right), and the tags of what the car's box overlaps (SlingPoint(far)
 
     static GameObject Canvas => Engine.Objects.FirstOrDefault(o => o.name == "Canvas" && o.transform.parent == null);
 
-    static bool Under(Transform t, Transform root)
-    {
-        for (; t != null; t = t.parent) if (t == root) return true;
-        return false;
-    }
-
     static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
     static bool Named(GameObject go, string name) => name.Contains("/") ? ("/" + Path(go.transform)).EndsWith("/" + name) : go.name == name;
@@ -101,7 +95,7 @@ screen, 0 = right), and the tags of what the car's box overlaps (SlingPoint(far)
         else index = 1;
         List<GameObject> all = Engine.Objects.Where(o => Named(o, target)).ToList();
         Transform canvas = Canvas != null ? Canvas.transform : null;
-        List<GameObject> active = all.Where(o => o.activeInHierarchy).OrderBy(o => Under(o.transform, canvas) ? 0 : 1).ToList();
+        List<GameObject> active = all.Where(o => o.activeInHierarchy).OrderBy(o => o.transform.IsChildOf(canvas) ? 0 : 1).ToList();
         if (all.Count == 0) return Refuse("no object named '" + target + "'");
         if (active.Count == 0) return Refuse("'" + target + "' is not on screen (not active)");
         if (index < 1 || index > active.Count) return Refuse("'" + target + "#" + index + "': only " + active.Count + " on screen");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
@@ -16,15 +15,6 @@ public class ServicesTests
     };
 
     static int Gems { get => ScoreHandler.instance.specialPoints; set => ScoreHandler.instance.specialPoints = value; }
-
-    static string Out(Action act)
-    {
-        var w = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(w);
-        try { act(); } finally { Console.SetOut(old); }
-        return w.ToString();
-    }
 
     static void Click(string obj, string method, string arg = null)
     {
@@ -48,7 +38,7 @@ public class ServicesTests
         Assert.Equal(on, TestScene.Get<AudioSource>(SoundsManager.instance, "music").isPlaying);
     }
 
-    static string PlayToDeath() => Out(() =>
+    static string PlayToDeath() => TestScene.Out(() =>
     {
         Click("Play", "OnPlayButtonClick");
         Click("TapToStart", "OnClickPlay");
@@ -99,7 +89,7 @@ public class ServicesTests
     {
         TestScene.StartAtHome();
         string store = TestScene.Find("RateStore").GetComponent<RateManager>().androidAppStoreUrl;
-        string[] lines = Out(() =>
+        string[] lines = TestScene.Out(() =>
         {
             Program.Run("click", "Rate", "OnTouch_RateGameButton");
             Program.Run("click", "MoreGames", "OnTouch_MoreGameButton");
@@ -126,7 +116,7 @@ public class ServicesTests
         }
         PlayToDeath();
         Assert.True(TestScene.Shown("PopupYesNo"));
-        Assert.Contains("Application.OpenURL: " + Constant.RATING_URL, Out(() => Click("PopupOK", "OnClick_OK")));
+        Assert.Contains("Application.OpenURL: " + Constant.RATING_URL, TestScene.Out(() => Click("PopupOK", "OnClick_OK")));
         Assert.False(TestScene.Shown("PopupYesNo"));
         Assert.True(GameplayController.instance.IsAlreadyRated);
     }
@@ -144,7 +134,7 @@ public class ServicesTests
             }
         }
         Checks(3, true);
-        Assert.DoesNotContain("OpenURL", Out(() => Click("PopupCancel", "OnClick_Cancel")));
+        Assert.DoesNotContain("OpenURL", TestScene.Out(() => Click("PopupCancel", "OnClick_Cancel")));
         Assert.False(GameplayController.instance.IsAlreadyRated);
         Checks(3, true);
         Click("PopupOK", "OnClick_OK");
@@ -218,7 +208,7 @@ public class ServicesTests
     {
         TestScene.StartAtHome();
         int before = Gems;
-        string log = Out(() => Click("FreeGems", "OnClick"));
+        string log = TestScene.Out(() => Click("FreeGems", "OnClick"));
         Assert.Matches(@"(?s)banner \S+ hidden.*showing reward video.*banner \S+ shown", log);
         Assert.Equal(before + Constant.REWARD_VIDEO_BONUS, Gems);
         Assert.False(Program.Click("FreeGems", "OnClick"));
@@ -249,7 +239,7 @@ public class ServicesTests
     {
         TestScene.Start();
         var push = PushNotificationManager.Instance;
-        string log = Out(() => Program.Run("pause"));
+        string log = TestScene.Out(() => Program.Run("pause"));
         Assert.Contains("hidden", log);
         Assert.Equal(push.notiTime.Count, NotificationManager.Scheduled.Count);
         for (int i = 0; i < push.notiTime.Count; i++)
@@ -257,7 +247,7 @@ public class ServicesTests
             Assert.Contains(NotificationManager.Scheduled[i].Message, push.notiText);
             Assert.InRange(NotificationManager.Scheduled[i].Delay.TotalSeconds, push.notiTime[i] * 3600 - 1, push.notiTime[i] * 3600);
         }
-        log = Out(() => Program.Run("resume"));
+        log = TestScene.Out(() => Program.Run("resume"));
         Assert.Matches(@"banner \S+ shown", log);
         Assert.Empty(NotificationManager.Scheduled);
     }
@@ -292,7 +282,7 @@ public class ServicesTests
         Assert.True(back.highScoreScoredInThisSession);
         Assert.Null(Serializer.Load<ScoreHandlerData>(name + "-missing"));
         Serializer.Save(name + "-other", new System.Collections.ArrayList { 1 });
-        string log = Out(() => Assert.Null(Serializer.Load<ScoreHandlerData>(name + "-other")));
+        string log = TestScene.Out(() => Assert.Null(Serializer.Load<ScoreHandlerData>(name + "-other")));
         Assert.Contains("not allowed", log);
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -154,39 +152,31 @@ public class StageTests
     public void ALockedStageRefusesATouchAndTheInterstitialShowsOnlyOnTheFirstStageTouch()
     {
         TestScene.Start();
-        var log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
+        void TouchStage1()
         {
-            GUIManager.instance.ShowStage();
-            Page();
-            var level = LevelController.Instance;
-            Assert.True(Program.Click("StageButton2", "OnTouchItem"));
-            TestScene.Frames(3);
-            Assert.Same(level, LevelController.Instance);
-            Assert.Equal(GameType.ENDLESS, GameplayController.instance.GetGameType());
-            Assert.True(AdManager.Instance.isAbleToShowStageAd);
-
             Assert.True(Program.Click("StageButton1", "OnTouchItem"));
             TestScene.Frames(3);
-            Assert.NotSame(level, LevelController.Instance);
-            Assert.Equal(GameType.STAGE, GameplayController.instance.GetGameType());
-            Assert.Contains("showing interstitial", log.ToString());
-            Assert.False(AdManager.Instance.isAbleToShowStageAd);
+        }
+        GUIManager.instance.ShowStage();
+        Page();
+        var level = LevelController.Instance;
+        Assert.True(Program.Click("StageButton2", "OnTouchItem"));
+        TestScene.Frames(3);
+        Assert.Same(level, LevelController.Instance);
+        Assert.Equal(GameType.ENDLESS, GameplayController.instance.GetGameType());
+        Assert.True(AdManager.Instance.isAbleToShowStageAd);
 
-            log.GetStringBuilder().Clear();
-            level = LevelController.Instance;
-            GUIManager.instance.ShowStage();
-            Page();
-            Assert.True(Program.Click("StageButton1", "OnTouchItem"));
-            TestScene.Frames(3);
-            Assert.NotSame(level, LevelController.Instance);
-            Assert.DoesNotContain("showing interstitial", log.ToString());
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        string log = TestScene.Out(TouchStage1);
+        Assert.NotSame(level, LevelController.Instance);
+        Assert.Equal(GameType.STAGE, GameplayController.instance.GetGameType());
+        Assert.Contains("showing interstitial", log);
+        Assert.False(AdManager.Instance.isAbleToShowStageAd);
+
+        level = LevelController.Instance;
+        GUIManager.instance.ShowStage();
+        Page();
+        log = TestScene.Out(TouchStage1);
+        Assert.NotSame(level, LevelController.Instance);
+        Assert.DoesNotContain("showing interstitial", log);
     }
 }

@@ -82,20 +82,20 @@ public static class TestScene
     public static bool Shown(string name) => Find(name) != null;
 
     public static T Get<T>(object target, string field) =>
-        (T)Field(target.GetType(), field).GetValue(target);
+        (T)SceneBuilder.Field(target.GetType(), field).GetValue(target);
 
     public static void Set(object target, string field, object value) => SceneBuilder.Set(target, field, value);
 
     public static object Call(object target, string method, params object[] args) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
 
-    static FieldInfo Field(Type type, string name)
+    /// <summary>What the action writes to the console.</summary>
+    public static string Out(Action act)
     {
-        for (; type != null; type = type.BaseType)
-        {
-            FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new MissingFieldException(name);
+        var w = new StringWriter();
+        TextWriter old = Console.Out;
+        Console.SetOut(w);
+        try { act(); } finally { Console.SetOut(old); }
+        return w.ToString();
     }
 }

@@ -287,10 +287,10 @@ namespace UnityEngine
             else if (!was && now) Engine.Activate(go);
         }
 
-        bool IsChildOf(Transform t)
+        public bool IsChildOf(Transform parent)
         {
             for (Transform x = this; x != null; x = x.parentT)
-                if (x == t) return true;
+                if (x == parent) return true;
             return false;
         }
 
