@@ -52,7 +52,7 @@ screen, 0 = right), and the tags of what the car's box overlaps (SlingPoint(far)
         return 0;
     }
 
-    static void Frames(int n)
+    public static void Frames(int n)
     {
         for (int i = 0; i < n; i++) Engine.Step();
     }

@@ -52,10 +52,7 @@ public static class TestScene
         Assert.Equal(states.PLAY, GameplayController.instance.state);
     }
 
-    public static void Frames(int n)
-    {
-        for (int i = 0; i < n; i++) Engine.Step();
-    }
+    public static void Frames(int n) => Program.Frames(n);
 
     /// <summary>Runs frames until the condition holds; fails after the given game seconds.</summary>
     public static void Until(Func<bool> condition, float seconds = 20f)
